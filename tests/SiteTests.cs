@@ -132,11 +132,13 @@ namespace ASPBarCodeNetCSharpDemo.Tests
 		{
 			Assert.Equal(new byte[] { 0, 0, 255 }, TopLeftPixel(Draw("BGC=Blue").png));
 			Assert.Equal(new byte[] { 255, 0, 0 }, TopLeftPixel(Draw("BGC=Purple").png));
+			Assert.Equal(new byte[] { 0, 0, 0 }, TopLeftPixel(Draw("BT=1").png));
 
 			var upright = SizeOf(Draw().png);
 			var turned = SizeOf(Draw("OR=1").png);
 			Assert.Equal((upright.height, upright.width), turned);
 			Assert.True(SizeOf(Draw("TC=Top").png).height > upright.height);
+			Assert.True(SizeOf(Draw("BM=on").png).height > upright.height);
 			Assert.True(SizeOf(Draw("Symbo=8", "Msg=CODE39", "CE=on").png).width > SizeOf(Draw("Symbo=8", "Msg=CODE39").png).width);
 		}
 

@@ -111,7 +111,7 @@ namespace ASPXBARCODELib
 					sArgs += " --vers=" + (int)barQRVersionNumber + " --secure=" + (int)barQRErrorCorrectionLevel + ((int)barQRFNC1 == 1 ? " --gs1" : "");
 					break;
 				default:
-					sArgs += (barCDEnable == 1 ? " --vers=1" : "") + (barBearerMode == 1 ? " --bind" : "");
+					sArgs += (barCDEnable == 1 ? " --vers=1" : "") + (barBearerMode == 1 ? " --bind --border=2" : "");
 					if((barSymbology == Symbol.sEAN13 || barSymbology == Symbol.sUPCA) && !string.IsNullOrEmpty(barSupplement))
 					{
 						sData += "+" + barSupplement;
