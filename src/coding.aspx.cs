@@ -13,9 +13,14 @@ namespace ASPBarCodeNetCSharpDemo
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-			// Null if WebForm1 has not run in this session or the session expired, and ReadBinary
-			// then throws.
+			// Null if WebForm1 has not run in this session or the session expired: there is no
+			// barcode to write.
 			ASPXBARCODELib.ASPBarCodeClass barcode = (ASPXBARCODELib.ASPBarCodeClass)Session["BarcodeObj"];
+			if(barcode == null)
+			{
+				Response.StatusCode = 404;
+				return;
+			}
 
 			Response.Expires = 0;
 
