@@ -29,8 +29,7 @@ namespace ASPBarCodeNetCSharpDemo
 
 			Response.ContentType = "image/png";
 			
-			object obj = (object)barcode.ReadBinary();
-			Response.BinaryWrite((byte[])obj);
+			Response.BinaryWrite((byte[])barcode.ReadBinary());
 			// Ends the response so no page markup follows the PNG bytes.
 			Response.End();
 
