@@ -230,10 +230,10 @@ namespace ASPBarCodeNetCSharpDemo
 			if(barcode.barSymbology == ASPXBARCODELib.Symbol.s2D_MAXICODE)
 			{
 				// for MaxiCode, sizes the image to the barcode's bounding dimensions (thousandths of an inch)
-				Unit w = new Unit((double)(((double)barcode.barBoundaryWidth)/1000), System.Web.UI.WebControls.UnitType.Inch); 																	
+				Unit w = new Unit((double)barcode.barBoundaryWidth/1000, System.Web.UI.WebControls.UnitType.Inch); 																	
 				// Kept after all settings so the boundary comes from the fully configured barcode.
 				// A boundary of 1100 gives 1.1 inches.
-				Unit h = new Unit((double)(((double)barcode.barBoundaryHeight)/1000), System.Web.UI.WebControls.UnitType.Inch); 																	
+				Unit h = new Unit((double)barcode.barBoundaryHeight/1000, System.Web.UI.WebControls.UnitType.Inch); 																	
 				BarcodeImage.Width = w;
 				BarcodeImage.Height = h;
 
